@@ -1793,11 +1793,11 @@ namespace e2_Raamat.tekst
         {
             strOtsitav = strOtsitav.ToUpper();
 
-            // Search starts one past the cursor and wraps to the start on a miss. This works
+            // Search starts at the cursor and wraps to the start on a miss. This works
             // because m_strSisu holds one character per element in paragraph order, so a string
             // index equals a cursor index. For example, with the cursor at 10 and "AB" found at
             // 42, the selection becomes 42..44, with the cursor after the match.
-            int n1 = m_strSisu.IndexOf(strOtsitav, m_nKursor + 1, m_strSisu.Length - (m_nKursor + 1));
+            int n1 = m_strSisu.IndexOf(strOtsitav, m_nKursor, m_strSisu.Length - m_nKursor);
             if (n1 != -1)
             {
                 m_nKursor = n1 + strOtsitav.Length;
