@@ -213,7 +213,12 @@ namespace e2_Raamat.Tests
 				System.Func<int, int> X = n => 4 + cRida.m_arrELEMENT[n].m_ptPositsioon.X + cRida.m_arrELEMENT[n].m_cSuurus.Width / 2;
 				int nAlgus = arrR[0].m_arrELEMENT.Count;
 
+				// Klõps annab klaviatuuri fookuse ümbrisele
+				Väli<TextBox>(Väli<OtsingRiba>(cAken, "otsingRiba"), "m_cOtsingBoks").Focus();
+				Application.DoEvents();
+				Assert.False(cÜmbris.Focused);
 				Kutsu(cVaade, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, X(2), nY, 0));
+				Assert.True(cÜmbris.Focused);
 				Assert.Equal((nAlgus + 2, nAlgus + 2), Valik(cÜmbris));
 				Assert.Equal((3, 2), Olek(cAken));
 				Kutsu(cVaade, "OnMouseMove", new MouseEventArgs(MouseButtons.Left, 0, X(7), nY, 0));
@@ -227,6 +232,22 @@ namespace e2_Raamat.Tests
 				// Klõps kõige alla viib viimase elemendi juurde
 				Kutsu(cVaade, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, 10, cVaade.Height - 2, 0));
 				Assert.Equal(Väli<string>(cÜmbris, "m_strSisu").Length - 1, Valik(cÜmbris).nKursor);
+			}
+		}
+
+		[Fact]
+		public void Ratas_kerib_suurendatud_dokumenti_ja_peatub_algul(){
+			using(RaamAken cAken = AvaNäidis()){
+				TekstiboksÜmbris cÜmbris = Ümbris(cAken);
+				VScrollBar cKerija = Väli<VScrollBar>(cÜmbris, "m_cVertKerimisriba");
+				Assert.Equal(0, cKerija.Maximum);
+				cÜmbris.Suumi(400);
+				Assert.True(cKerija.Maximum > 120);
+				Kutsu(cÜmbris, "OnMouseWheel", new MouseEventArgs(MouseButtons.None, 0, 10, 10, -120));
+				Assert.Equal(60, cKerija.Value);
+				Kutsu(cÜmbris, "OnMouseWheel", new MouseEventArgs(MouseButtons.None, 0, 10, 10, 120));
+				Kutsu(cÜmbris, "OnMouseWheel", new MouseEventArgs(MouseButtons.None, 0, 10, 10, 120));
+				Assert.Equal(0, cKerija.Value);
 			}
 		}
 	}
