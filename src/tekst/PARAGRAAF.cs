@@ -34,7 +34,7 @@ namespace e2_Raamat.tekst
 					// Murrab pärast viimast tühikut; selle järel olev sõna läheb uude ritta
 					RIDA cUus = new RIDA();
 					int nAlates = nMurre + 1;
-					if(nMurre >= 0 && nAlates < cRida.m_arrELEMENT.Count){
+					if(nMurre >= 0){
 						cUus.m_arrELEMENT.AddRange(cRida.m_arrELEMENT.GetRange(nAlates, cRida.m_arrELEMENT.Count - nAlates));
 						cRida.m_arrELEMENT.RemoveRange(nAlates, cRida.m_arrELEMENT.Count - nAlates);
 					}
