@@ -19,7 +19,8 @@ namespace e2_Raamat.tekst
 		public void ArvutaSuurus(List<KIRI> arrKiri, int nSuum){
 			Mõõda(arrKiri, nSuum, m_sMärk.ToString());
 			Font fJoonis = arrKiri[m_nKiri].TooKiri(nSuum, true);
-			m_cSuurus.Width = MõõdaLaius(m_sMärk.ToString(), fJoonis);
+			// Täissuuruses märgi laiuse mõõtis juba Mõõda
+			if(arrKiri[m_nKiri].m_bAlaindeks) m_cSuurus.Width = MõõdaLaius(m_sMärk.ToString(), fJoonis);
 			m_nIndeksKõrgus = fJoonis.Height;
 		}
 	}
