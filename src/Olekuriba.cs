@@ -34,6 +34,7 @@ namespace e2_Raamat
 			// row label sits at fixed x 86.
 			g.DrawString(strVeerg, fontStr, SystemBrushes.WindowText, new Point(6, (ClientSize.Height - (int)g.MeasureString(strVeerg, fontStr).Height)/2));
 			g.DrawString(strRida, fontStr, SystemBrushes.WindowText, new Point(86, (ClientSize.Height - (int)g.MeasureString(strRida, fontStr).Height) / 2));
+			fontStr.Dispose();
 		}
 	}
 }

@@ -117,8 +117,8 @@ namespace e2_Raamat.tekst
         #region Vaate sündmused
 
         /// <summary>
-        /// Each wheel notch scrolls 60 pixels and is clamped to the bar's range, because setting
-        /// Value outside Minimum..Maximum throws.
+        /// Each wheel notch scrolls 60 pixels and is clamped to the range the bar itself reaches,
+        /// Minimum..Maximum-LargeChange+1, because setting Value outside Minimum..Maximum throws.
         /// </summary>
         private void TekstiboksÜmbris_MouseWheel(object sender, MouseEventArgs e)
         {
@@ -135,13 +135,13 @@ namespace e2_Raamat.tekst
             }
             else
             {
-                if (m_cVertKerimisriba.Value + 60 <= m_cVertKerimisriba.Maximum)
+                if (m_cVertKerimisriba.Value + 60 <= m_cVertKerimisriba.Maximum - m_cVertKerimisriba.LargeChange + 1)
                 {
                     m_cVertKerimisriba.Value += 60;
                 }
                 else
                 {
-                    m_cVertKerimisriba.Value = m_cVertKerimisriba.Maximum;
+                    m_cVertKerimisriba.Value = Math.Max(m_cVertKerimisriba.Minimum, m_cVertKerimisriba.Maximum - m_cVertKerimisriba.LargeChange + 1);
                 }
             }
             Värskenda(false, true, false);
@@ -1451,16 +1451,27 @@ namespace e2_Raamat.tekst
             cAvaFail.Filter = "e2r failid|*.e2r|Kõik failid|*.*";
             cAvaFail.FilterIndex = 1;
 
-            // Any exception thrown while reading or parsing is reported as a wrong format. A
-            // partly loaded document may remain.
+            // Any exception thrown while reading or parsing is reported as a wrong format. AvaFail
+            // clears the document before parsing, so the open one is kept aside and put back.
             if (cAvaFail.ShowDialog() == DialogResult.OK)
             {
+                List<PARAGRAAF> arrPARAGRAAF = new List<PARAGRAAF>(m_arrPARAGRAAF);
+                List<RIDA> arrRIDA = new List<RIDA>(m_arrRIDA);
+                List<KIRI> arrJooksevKiri = new List<KIRI>(m_arrJooksevKiri);
+                int nKursor = m_nKursor, nShiftKursor = m_nShiftKursor, nSuum = m_nSuum;
                 try
                 {
                     AvaFail(cAvaFail.FileName);
                 }
                 catch
                 {
+                    m_arrPARAGRAAF = arrPARAGRAAF;
+                    m_arrRIDA = arrRIDA;
+                    m_arrJooksevKiri = arrJooksevKiri;
+                    m_nKursor = nKursor;
+                    m_nShiftKursor = nShiftKursor;
+                    m_nSuum = nSuum;
+                    LooOtsitavSisu();
                     MessageBox.Show("Faili formaat ei sobi!");
                 }
             }
@@ -1806,9 +1817,9 @@ namespace e2_Raamat.tekst
                 return;
             }
 
-            // The second pass covers 0..m_nKursor-1, so a match that starts exactly at the cursor
-            // is found only by the first pass.
-            n1 = m_strSisu.IndexOf(strOtsitav, 0, m_nKursor);
+            // The second pass searches the whole text, so it also finds a match that starts
+            // before the cursor and runs past it.
+            n1 = m_strSisu.IndexOf(strOtsitav, 0, m_strSisu.Length);
             if (n1 != -1)
             {
                 m_nKursor = n1 + strOtsitav.Length;

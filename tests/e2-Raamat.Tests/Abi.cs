@@ -81,6 +81,28 @@ namespace e2_Raamat.Tests
 			return strTeade;
 		}
 
+		/// <summary>
+		/// Runs a and picks strFail in the open file dialog that it shows.
+		/// </summary>
+		public static void ValiFail(string strFail, Action a){
+			Timer cTaimer = new Timer();
+			cTaimer.Interval = 50;
+			cTaimer.Tick += (s, e) => {
+				foreach(Form f in Application.OpenForms.Cast<Form>().ToList()){
+					if(f.GetType().Name == "DialogForm"){
+						cTaimer.Stop();
+						FileDialog cDialoog = Väli<FileDialog>(f, "owner");
+						((ComboBox)typeof(FileDialog).GetField("fileNameComboBox", Kõik).GetValue(cDialoog)).Text = strFail;
+						((Button)typeof(FileDialog).GetField("openSaveButton", Kõik).GetValue(cDialoog)).PerformClick();
+					}
+				}
+			};
+			cTaimer.Start();
+			a();
+			cTaimer.Stop();
+			cTaimer.Dispose();
+		}
+
 		public static (int nKursor, int nShift) Valik(TekstiboksÜmbris cÜmbris){
 			return (Väli<int>(cÜmbris, "m_nKursor"), Väli<int>(cÜmbris, "m_nShiftKursor"));
 		}

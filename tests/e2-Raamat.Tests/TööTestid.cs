@@ -67,6 +67,12 @@ namespace e2_Raamat.Tests
 				TekstiboksÜmbris cÜmbris = Ümbris(cAken);
 				Assert.Equal("Faili formaat ei sobi!", Teade(() => Kutsu(cÜmbris, "AvaFail", strFail)));
 				Assert.Equal(5, Väli<List<PARAGRAAF>>(cÜmbris, "m_arrPARAGRAAF").Count);
+				// Pooleli katkenud fail: lugemine katkeb pärast esimest lõiku, avatud dokument jääb
+				File.WriteAllText(strFail, "E2R1<1{F:DejaVu Sans;11;0;#000000;0}{M:A}{N}><1{M:B");
+				Assert.Equal("Faili formaat ei sobi!", Teade(() => ValiFail(strFail, cÜmbris.AvaDokument)));
+				Application.DoEvents();
+				Assert.Equal(5, Väli<List<PARAGRAAF>>(cÜmbris, "m_arrPARAGRAAF").Count);
+				Assert.Null(Teade(() => cAken.Otsi("tulemast")));
 			}
 			File.Delete(strFail);
 		}
@@ -125,6 +131,10 @@ namespace e2_Raamat.Tests
 				Assert.Null(Otsi("raamat"));
 				Assert.Equal((9, 3), Valik(cÜmbris));
 				Assert.Equal("Midagi ei leidnud!", Otsi("puudub"));
+				// Kursor sõna sees: sõna, mis algab enne kursorit ja lõpeb pärast, leitakse
+				Klahv(cÜmbris, Keys.Left);
+				Assert.Null(Otsi("E2-raamat"));
+				Assert.Equal((9, 0), Valik(cÜmbris));
 			}
 		}
 
