@@ -59,25 +59,33 @@ namespace e2_Raamat.Tests
 		}
 
 		/// <summary>
-		/// Runs a, closes the message box it opens and returns the box's text, or null if none opened.
+		/// Runs a and, while it waits on a form whose type is named strTüüp, hands that form to f.
 		/// </summary>
-		public static string Teade(Action a){
-			string strTeade = null;
+		private static void Vormiga(string strTüüp, Action<Form> f, Action a){
 			Timer cTaimer = new Timer();
 			cTaimer.Interval = 50;
 			cTaimer.Tick += (s, e) => {
-				foreach(Form f in Application.OpenForms.Cast<Form>().ToList()){
-					if(f.GetType().Name == "MessageBoxForm"){
-						strTeade = Väli<string>(f, "msgbox_text");
-						f.Close();
-						cTaimer.Stop();
-					}
+				Form cVorm = Application.OpenForms.Cast<Form>().FirstOrDefault(v => v.GetType().Name == strTüüp);
+				if(cVorm != null){
+					cTaimer.Stop();
+					f(cVorm);
 				}
 			};
 			cTaimer.Start();
 			a();
 			cTaimer.Stop();
 			cTaimer.Dispose();
+		}
+
+		/// <summary>
+		/// Runs a, closes the message box it opens and returns the box's text, or null if none opened.
+		/// </summary>
+		public static string Teade(Action a){
+			string strTeade = null;
+			Vormiga("MessageBoxForm", f => {
+				strTeade = Väli<string>(f, "msgbox_text");
+				f.Close();
+			}, a);
 			return strTeade;
 		}
 
@@ -85,22 +93,11 @@ namespace e2_Raamat.Tests
 		/// Runs a and picks strFail in the open file dialog that it shows.
 		/// </summary>
 		public static void ValiFail(string strFail, Action a){
-			Timer cTaimer = new Timer();
-			cTaimer.Interval = 50;
-			cTaimer.Tick += (s, e) => {
-				foreach(Form f in Application.OpenForms.Cast<Form>().ToList()){
-					if(f.GetType().Name == "DialogForm"){
-						cTaimer.Stop();
-						FileDialog cDialoog = Väli<FileDialog>(f, "owner");
-						((ComboBox)typeof(FileDialog).GetField("fileNameComboBox", Kõik).GetValue(cDialoog)).Text = strFail;
-						((Button)typeof(FileDialog).GetField("openSaveButton", Kõik).GetValue(cDialoog)).PerformClick();
-					}
-				}
-			};
-			cTaimer.Start();
-			a();
-			cTaimer.Stop();
-			cTaimer.Dispose();
+			Vormiga("DialogForm", f => {
+				FileDialog cDialoog = Väli<FileDialog>(f, "owner");
+				((ComboBox)typeof(FileDialog).GetField("fileNameComboBox", Kõik).GetValue(cDialoog)).Text = strFail;
+				((Button)typeof(FileDialog).GetField("openSaveButton", Kõik).GetValue(cDialoog)).PerformClick();
+			}, a);
 		}
 
 		public static (int nKursor, int nShift) Valik(TekstiboksÜmbris cÜmbris){
