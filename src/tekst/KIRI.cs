@@ -46,6 +46,8 @@ namespace e2_Raamat.tekst
 			int n = bIndeks && m_bAlaindeks ? 1 : 0;
 			float fSuurus = m_fSuurus * nSuum / 100 * (n == 1 ? 0.6f : 1);
 			if(m_arrFont[n] == null || m_arrFont[n].Size != fSuurus){
+				// Teise suumi kiri enam ei joonista
+				m_arrFont[n]?.Dispose();
 				m_arrFont[n] = new Font(m_strPere, fSuurus, m_Stiil);
 			}
 			return m_arrFont[n];
