@@ -54,9 +54,9 @@ namespace e2_Raamat
 		/// 140-wide box at 834, leaving a 10-pixel margin.
 		/// </summary>
 		private void Küljenda(){
-			Size earj = ClientSize;
-			m_cPilt.SetBounds(earj.Width - 176, (earj.Height - m_cPilt.Height)/2, m_cPilt.Width, m_cPilt.Height);
-			m_cOtsingBoks.SetBounds(earj.Width - 150, (earj.Height - m_cOtsingBoks.Height) / 2, 140, m_cOtsingBoks.Height);
+			Size cSuurus = ClientSize;
+			m_cPilt.SetBounds(cSuurus.Width - 176, (cSuurus.Height - m_cPilt.Height)/2, m_cPilt.Width, m_cPilt.Height);
+			m_cOtsingBoks.SetBounds(cSuurus.Width - 150, (cSuurus.Height - m_cOtsingBoks.Height) / 2, 140, m_cOtsingBoks.Height);
 		}
 	}
 }

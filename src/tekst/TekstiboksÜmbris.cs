@@ -705,8 +705,8 @@ namespace e2_Raamat.tekst
             IntPtr hDC = g.GetHdc();
 
             IntPtr hBr = WIN32.CreateSolidBrush(ColorTranslator.ToWin32(SystemColors.Window));
-            WIN32.RECT rAone = new WIN32.RECT(m_cVaade.ClientRectangle);
-            WIN32.FillRect(hDC, ref rAone, hBr);
+            WIN32.RECT rTaust = new WIN32.RECT(m_cVaade.ClientRectangle);
+            WIN32.FillRect(hDC, ref rTaust, hBr);
             WIN32.DeleteObject(hBr);
 
             // Kindlustab ristumiskohad
@@ -1130,13 +1130,13 @@ namespace e2_Raamat.tekst
                 int nVas = m_nKursor < m_nShiftKursor ? m_nKursor : m_nShiftKursor;
                 int nPar = m_nKursor > m_nShiftKursor ? m_nKursor : m_nShiftKursor;
 
-                int nMes = 0;
+                int nElIndeks = 0;
                 for (int nP = 0; nP < m_arrPARAGRAAF.Count; nP++)
                 {
                     PARAGRAAF cPGraaf = m_arrPARAGRAAF[nP];
                     for (int nEl = 0; nEl < cPGraaf.m_arrELEMENT.Count; nEl++)
                     {
-                        if (nMes >= nVas && nMes < nPar)
+                        if (nElIndeks >= nVas && nElIndeks < nPar)
                         {
                             ELEMENT cE = cPGraaf.m_arrELEMENT[nEl];
                             if (cE.GetType() == typeof(ELMÄRK))
@@ -1156,7 +1156,7 @@ namespace e2_Raamat.tekst
                                 strV += " ";
                             }
                         }
-                        nMes++;
+                        nElIndeks++;
                     }
                 }
 
