@@ -796,7 +796,7 @@ namespace e2_Raamat.tekst
                                 JoonistaTekst(hDC, ptV, strJooksevDraw, cElMärk, bValitud, nJooksevLaius, cR.m_nKõrgus, cR.m_nTõus, cR.m_nTekstiKõrgus);
                                 strJooksevDraw = "";
                             }
-                            ((ELPILT)cE).Joonista(ptS, hDC, cR.m_nKõrgus, bValitud);
+                            cE.Joonista(ptS, hDC, cR.m_nKõrgus, bValitud);
                         }
                         else if (cE.GetType() == typeof(ELTAB))
                         {
@@ -805,7 +805,7 @@ namespace e2_Raamat.tekst
                                 JoonistaTekst(hDC, ptV, strJooksevDraw, cElMärk, bValitud, nJooksevLaius, cR.m_nKõrgus, cR.m_nTõus, cR.m_nTekstiKõrgus);
                                 strJooksevDraw = "";
                             }
-                            ((ELTAB)cE).Joonista(ptS, hDC, cR.m_nKõrgus, bValitud);
+                            cE.Joonista(ptS, hDC, cR.m_nKõrgus, bValitud);
                         }
                         else if (cE.GetType() == typeof(ELTÜHIK))
                         {
@@ -814,7 +814,7 @@ namespace e2_Raamat.tekst
                                 JoonistaTekst(hDC, ptV, strJooksevDraw, cElMärk, bValitud, nJooksevLaius, cR.m_nKõrgus, cR.m_nTõus, cR.m_nTekstiKõrgus);
                                 strJooksevDraw = "";
                             }
-                            ((ELTÜHIK)cE).Joonista(ptS, hDC, cR.m_nKõrgus, bValitud);
+                            cE.Joonista(ptS, hDC, cR.m_nKõrgus, bValitud);
                         }
                         else if (cE.GetType() == typeof(ELENTER))
                         {
@@ -823,7 +823,7 @@ namespace e2_Raamat.tekst
                                 JoonistaTekst(hDC, ptV, strJooksevDraw, cElMärk, bValitud, nJooksevLaius, cR.m_nKõrgus, cR.m_nTõus, cR.m_nTekstiKõrgus);
                                 strJooksevDraw = "";
                             }
-                            ((ELENTER)cE).Joonista(ptS, hDC, cR.m_nKõrgus, bValitud);
+                            cE.Joonista(ptS, hDC, cR.m_nKõrgus, bValitud);
                         }
 
                         // Flushes at the element just before either selection end, so a run never
@@ -905,9 +905,9 @@ namespace e2_Raamat.tekst
                                 Point ptCS = new Point(cE.m_ptPositsioon.X + ptS.X, cE.m_ptPositsioon.Y + ptS.Y + cR.m_nKõrgus - 1);
                                 IntPtr pnCP = WIN32.CreatePen(WIN32.PenStyle.PS_SOLID, 1, (UInt32)ColorTranslator.ToWin32(Color.FromArgb(32, 32, 32)));
                                 IntPtr pnOld = WIN32.SelectObject(hDC, pnCP);
-                                WIN32.MoveToEx(hDC, ptCS.X, ptCS.Y, (IntPtr)0);
+                                WIN32.MoveToEx(hDC, ptCS.X, ptCS.Y, IntPtr.Zero);
                                 WIN32.LineTo(hDC, ptCS.X, ptCS.Y - cR.m_nTekstiKõrgus);
-                                WIN32.MoveToEx(hDC, ptCS.X + 1, ptCS.Y, (IntPtr)0);
+                                WIN32.MoveToEx(hDC, ptCS.X + 1, ptCS.Y, IntPtr.Zero);
                                 WIN32.LineTo(hDC, ptCS.X + 1, ptCS.Y - cR.m_nTekstiKõrgus);
                                 WIN32.SelectObject(hDC, pnOld);
                                 WIN32.DeleteObject(pnCP);
@@ -1181,7 +1181,7 @@ namespace e2_Raamat.tekst
                 {
                     if (nElIndeks == nVasKursor)
                     {
-                        return (ELEMENT)cPGraaf.m_arrELEMENT[nEl];
+                        return cPGraaf.m_arrELEMENT[nEl];
                     }
 
                     nElIndeks++;
@@ -1202,7 +1202,7 @@ namespace e2_Raamat.tekst
                 {
                     if (nElIndeks == nKursor)
                     {
-                        return (ELEMENT)cPGraaf.m_arrELEMENT[nEl];
+                        return cPGraaf.m_arrELEMENT[nEl];
                     }
 
                     nElIndeks++;
@@ -1368,7 +1368,7 @@ namespace e2_Raamat.tekst
                         bool bOnGI = false;
                         for (int nGI = 0; nGI < cArrENT.Count; nGI++)
                         {
-                            ELENTER cGI = (ELENTER)cArrENT[nGI];
+                            ELENTER cGI = cArrENT[nGI];
                             if (cGI.m_nKiri == cM.m_nKiri)
                             {
                                 // Kopeerib arvutatud suuruse
@@ -1391,7 +1391,7 @@ namespace e2_Raamat.tekst
                         bool bOnGI = false;
                         for (int nGI = 0; nGI < cArrTab.Count; nGI++)
                         {
-                            ELTAB cGI = (ELTAB)cArrTab[nGI];
+                            ELTAB cGI = cArrTab[nGI];
                             if (cGI.m_nKiri == cM.m_nKiri)
                             {
                                 // Kopeerib arvutatud suuruse
@@ -1414,7 +1414,7 @@ namespace e2_Raamat.tekst
                         bool bOnGI = false;
                         for (int nGI = 0; nGI < cArrTH.Count; nGI++)
                         {
-                            ELTÜHIK cGI = (ELTÜHIK)cArrTH[nGI];
+                            ELTÜHIK cGI = cArrTH[nGI];
                             if (cGI.m_nKiri == cM.m_nKiri)
                             {
                                 // Kopeerib arvutatud suuruse
@@ -1615,7 +1615,7 @@ namespace e2_Raamat.tekst
                             bool bOnGI = false;
                             for (int nGI = 0; nGI < cArrTab.Count; nGI++)
                             {
-                                ELTAB cGI = (ELTAB)cArrTab[nGI];
+                                ELTAB cGI = cArrTab[nGI];
                                 if (cGI.m_nKiri == cM.m_nKiri)
                                 {
                                     // Kopeerib arvutatud suuruse
@@ -1642,7 +1642,7 @@ namespace e2_Raamat.tekst
                             bool bOnGI = false;
                             for (int nGI = 0; nGI < cArrENT.Count; nGI++)
                             {
-                                ELENTER cGI = (ELENTER)cArrENT[nGI];
+                                ELENTER cGI = cArrENT[nGI];
                                 if (cGI.m_nKiri == cM.m_nKiri)
                                 {
                                     // Kopeerib arvutatud suuruse
@@ -1669,7 +1669,7 @@ namespace e2_Raamat.tekst
                             bool bOnGI = false;
                             for (int nGI = 0; nGI < cArrTH.Count; nGI++)
                             {
-                                ELTÜHIK cGI = (ELTÜHIK)cArrTH[nGI];
+                                ELTÜHIK cGI = cArrTH[nGI];
                                 if (cGI.m_nKiri == cM.m_nKiri)
                                 {
                                     // Kopeerib arvutatud suuruse
