@@ -252,8 +252,7 @@ namespace e2_Raamat.tekst
         {
             if (e.Button == MouseButtons.Left)
             {
-                int nUusKursor = TooKursorPunktist(e.Location);
-                m_nKursor = nUusKursor;
+                m_nKursor = TooKursorPunktist(e.Location);
                 // bBlokeeriKursor is true so that the anchor from the mouse-down is not
                 // overwritten.
                 Värskenda(true, true, false);
@@ -613,14 +612,12 @@ namespace e2_Raamat.tekst
             {
                 if (ModifierKeys == Keys.Shift)
                 {
-                    int nUusShiftKursor = TooKursorPunktist(e.Location);
-                    m_nKursor = nUusShiftKursor;
+                    m_nKursor = TooKursorPunktist(e.Location);
                     Värskenda(true, false, true);
                 }
                 else
                 {
-                    int nUusKursor = TooKursorPunktist(e.Location);
-                    m_nKursor = nUusKursor;
+                    m_nKursor = TooKursorPunktist(e.Location);
                     m_nShiftKursor = m_nKursor;
                     Värskenda(true, false, false);
                 }
@@ -1218,14 +1215,13 @@ namespace e2_Raamat.tekst
         private int TooValitudElemendiRida()
         {
             // Leiab rea, millel kursor asub
-            int nKursor = m_nKursor;
             int nElIndeks = 0;
             for (int nR = 0; nR < m_arrRIDA.Count; nR++)
             {
                 RIDA cR = m_arrRIDA[nR];
                 for (int nEl = 0; nEl < cR.m_arrELEMENT.Count; nEl++)
                 {
-                    if (nElIndeks == nKursor)
+                    if (nElIndeks == m_nKursor)
                     {
                         return nR;
                     }
@@ -1265,22 +1261,21 @@ namespace e2_Raamat.tekst
                     {
                         if (m_nKursor == n)
                         {
-                            RIDA cR1 = cR;
                             // Otsib sõna algust ja lõppu
                             n1 = n1a;
                             for (int nE1 = nEl - 1; nE1 >= 0; nE1--)
                             {
-                                ELEMENT cE = cR1.m_arrELEMENT[nE1];
+                                ELEMENT cE = cR.m_arrELEMENT[nE1];
                                 if (cE.GetType() == typeof(ELTÜHIK) || cE.GetType() == typeof(ELTAB))
                                 {
                                     n1 = n1a + nE1 + 1;
                                     break;
                                 }
                             }
-                            n2 = n1a + cR1.m_arrELEMENT.Count - 1;
-                            for (int nE1 = nEl + 1; nE1 < cR1.m_arrELEMENT.Count; nE1++)
+                            n2 = n1a + cR.m_arrELEMENT.Count - 1;
+                            for (int nE1 = nEl + 1; nE1 < cR.m_arrELEMENT.Count; nE1++)
                             {
-                                ELEMENT cE = cR1.m_arrELEMENT[nE1];
+                                ELEMENT cE = cR.m_arrELEMENT[nE1];
                                 if (cE.GetType() == typeof(ELTÜHIK) || cE.GetType() == typeof(ELTAB))
                                 {
                                     n2 = n1a + nE1;
